@@ -1,0 +1,62 @@
+using System;
+using UnityEngine;
+
+public class BlackHoleAction : MonoBehaviour {
+
+	bool inRange(int x, int from, int to){
+		return x >= from && x <= to;
+	}
+
+	void OnTriggerEnter(Collider other) {
+
+		MoveTo otherMT = other.gameObject.GetComponent<MoveTo>();
+		int num = UnityEngine.Random.Range(0, 100);
+		if(inRange(num, 0, otherMT.unitsCount)){
+			num = UnityEngine.Random.Range(0, 100);
+			if(inRange(num, 90, 100)){
+				Prize1(otherMT);
+			}
+			if(inRange(num, 70, 90)){
+				Prize2(otherMT);
+			}
+			if(inRange(num, 40, 70)){
+				Prize3(otherMT);
+			}
+			if(inRange(num, 0, 40)){											
+				Destroy(other.gameObject);
+			}
+		}else{
+			Destroy(other.gameObject);
+		}
+
+		
+	}
+
+	void Prize3(MoveTo otherMT){
+		GetComponent<FleetSpawner>().ReturnFleet(otherMT.unitsCount * 3, otherMT);
+	}
+
+	void Prize2(MoveTo otherMT){
+		Destroy(otherMT.gameObject);
+		
+		FleetSpawner spawner = GetComponent<FleetSpawner>();
+		
+		GameObject[] PlanetTable = GameObject.FindGameObjectsWithTag("Planet");
+		foreach (GameObject planet in PlanetTable) {
+			if(planet.GetComponent<PlanetProperties>().ownerID == otherMT.ownerID){
+				spawner.SpawnFleet(planet, otherMT.unitsCount, planet);
+			}
+		}
+	}
+
+	void Prize1(MoveTo otherMT){
+		GetComponent<FleetSpawner>().ReturnFleet(otherMT.unitsCount, otherMT);
+		GameObject[] PlanetTable = GameObject.FindGameObjectsWithTag("Planet");
+		foreach (GameObject planet in PlanetTable) {
+			PlanetProperties _planetProp = planet.GetComponent<PlanetProperties>();
+			if(_planetProp.ownerID == otherMT.ownerID){
+				_planetProp.StartBonus(otherMT.unitsCount);				
+			}
+		}
+	}
+}
