@@ -57,6 +57,7 @@ public class MenuControl : MonoBehaviour {
                     }
                     if (Options.HitTest(Input.mousePosition))
                     {
+                        OptionButtonClick();
                         return;
                     }
                     if (Credits.HitTest(Input.mousePosition))
@@ -81,6 +82,7 @@ public class MenuControl : MonoBehaviour {
                     }
                     if (Singleplayer.HitTest(Input.mousePosition))
                     {
+                        SingleplayerButtonClick();
                     }
                     if (Back.HitTest(Input.mousePosition))
                     {

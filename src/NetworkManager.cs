@@ -250,7 +250,7 @@ public class NetworkManager : MonoBehaviour {
 	}
 	
 	IEnumerator WaitingForPlayers(){
-		state.networkView.RPC("ChangeState", RPCMode.All, (int) StateMenager.States.RefreshingPlayers);
+		state.networkView.RPC("ChangeState", RPCMode.All, (int) StateMenager.States.WaitingForPlayers);
 		
 		while(state.GameState == StateMenager.States.WaitingForPlayers && Network.isServer){			
 			if(playersList.Count == numOfPlayers){

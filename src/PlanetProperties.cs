@@ -17,7 +17,7 @@ public class PlanetProperties : MonoBehaviour {
 
 	NetworkManager _networkM;
 
-	bool networkEnabled;
+	bool networkEnabled = true;
 	
 	private IEnumerator UnitIncome(){		
 		while(state.GameState != StateMenager.States.EndOfGame){

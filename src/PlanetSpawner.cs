@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Helper;
+using static Helper;
 
 public class PlanetSpawner : MonoBehaviour { //Script used only by server
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Helper;
+using static Helper;
 
 /* Player class is used to create a player's game character and manage it. 
 */
