@@ -131,13 +131,13 @@ public class Host
         if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
             && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return new Vector2(x, y);
         List<Item> items = Items().Where(i => i.Centre.HasValue).ToList();
-        List<Item> found = items.Where(i => i.Name == target || i.Text == target).ToList();
+        List<Item> found = items.Where(i => i.Is(target)).ToList();
         int nth = 1;
         int space = target.LastIndexOf(' ');
         if (found.Count == 0 && space > 0 && int.TryParse(target.Substring(space + 1), out nth))
         {
             string name = target.Substring(0, space);
-            found = items.Where(i => i.Name == name || i.Text == name).ToList();
+            found = items.Where(i => i.Is(name)).ToList();
         }
         if (found.Count < nth || nth < 1) throw new ArgumentException("nothing on screen called " + target);
         return found[nth - 1].Centre.Value;
@@ -245,6 +245,9 @@ public class Host
             Detail = detail;
             Text = text;
         }
+
+        // Found by its name, its text or its style.
+        public bool Is(string target) { return Name == target || Text == target || Kind != "planet" && Detail == target; }
 
         public override string ToString()
         {
