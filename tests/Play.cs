@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The devices share one process-wide engine stand-in, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Drives the example's host as a person would: typed commands, and what `show` lists.
+static class Play
+{
+    // A host whose first device has passed the splash and shows the main menu.
+    public static Host Menu()
+    {
+        var host = new Host();
+        host.Wait(12);
+        Assert.Equal(1, host.Current.Level);
+        return host;
+    }
+
+    public static Host Do(this Host host, params string[] commands)
+    {
+        foreach (string command in commands) host.Execute(command);
+        return host;
+    }
+
+    // The first thing `show` lists under that name, text or style, or null.
+    public static Host.Item Item(this Host host, string name)
+    {
+        return host.Items().FirstOrDefault(i => i.Is(name));
+    }
+
+    public static bool Shows(this Host host, string name) { return host.Item(name) != null; }
+
+    public static T Get<T>(this Host host, string name) where T : Component
+    {
+        return host.Find(name).GetComponent<T>();
+    }
+
+    // Runs fn on device n (1-based), as that device's own scripts would see the world.
+    public static T On<T>(this Host host, int n, Func<T> fn) { return Device.All[n - 1].Use(fn); }
+
+    // Device 1 hosts a game named Alpha for `players` players and waits in the lobby.
+    public static Host Hosting(int players)
+    {
+        Host host = Menu().Do("click Start", "click Multiplayer", "wait 1", "click b_createServer", "click l_textField", "type Alpha");
+        for (int n = 2; n > players; n--) host.Do("click b_left");
+        return host.Do("click b_startServer");
+    }
+
+    // A two-player game under way: device 1 hosts, device 2 joined from the server list.
+    public static Host Game()
+    {
+        Host host = Hosting(2).Do("device", "wait 12", "click Start", "click Multiplayer", "wait 1", "click b_serverList", "click Alpha - 1/2", "wait 8");
+        Assert.Equal(StateMenager.States.PlayingGame, host.On(1, () => GameObject.Find("StateManager").GetComponent<StateMenager>().GameState));
+        return host.Do("use 1");
+    }
+
+    public static PlanetProperties Planet(this Host host, string name) { return host.Get<PlanetProperties>(name); }
+}
