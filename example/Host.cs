@@ -213,13 +213,13 @@ public class Host
         var centre = new Vector2(Current.Width / 2f, Current.Height / 2f);
         var start = new Vector2(50, 0);
         var end = start + new Vector2(amount / 2f, 0);
-        Current.Touches.Add(new Touch { fingerId = 0, position = centre + start, phase = TouchPhase.Began });
-        Current.Touches.Add(new Touch { fingerId = 1, position = centre - start, phase = TouchPhase.Began });
+        Current.Touches.Add(new Touch { position = centre + start, phase = TouchPhase.Began });
+        Current.Touches.Add(new Touch { position = centre - start, phase = TouchPhase.Began });
         Current.Mouse = centre + start;
         Current.Held[0] = true;
         Frames(1);
-        Current.Touches[0] = new Touch { fingerId = 0, position = centre + end, deltaPosition = end - start, phase = TouchPhase.Moved };
-        Current.Touches[1] = new Touch { fingerId = 1, position = centre - end, deltaPosition = start - end, phase = TouchPhase.Moved };
+        Current.Touches[0] = new Touch { position = centre + end, deltaPosition = end - start, phase = TouchPhase.Moved };
+        Current.Touches[1] = new Touch { position = centre - end, deltaPosition = start - end, phase = TouchPhase.Moved };
         Frames(1);
         Lift();
     }

@@ -27,9 +27,9 @@ public class MenuTests
         Assert.Equal(1, host.Current.Level);
     }
 
-    // Job 2: Start toggles the game modes; popups open, freeze the buttons and close; links; Escape; resize.
+    // Job 2: Start toggles the game modes; popups open, freeze the buttons and close; links; resize.
     [Fact]
-    public void MainMenuButtonsPopupsLinksEscapeAndResize()
+    public void MainMenuButtonsPopupsLinksAndResize()
     {
         Host host = Play.Menu().Do("click Start");
         Assert.True(host.Shows("Multiplayer"));
@@ -51,11 +51,34 @@ public class MenuTests
         host.Do("screen 1280 960");
         Assert.Equal(new Rect(100, 106, 400, 90), host.Get<GUITexture>("Start").pixelInset);
         Assert.Equal(new Rect(-580, -212, 400, 90), host.Get<GUITexture>("Tutorial").pixelInset);
+    }
 
+    // Job 3: the map list shows in place of the main column, Escape steps back, map 2 loads SinglePlayer.
+    [Fact]
+    public void MapListLoadsTheChosenMap()
+    {
+        Host host = Play.Menu().Do("click Start", "click Singleplayer");
+        Assert.True(host.Shows("Map1") && host.Shows("Map3"));
+        Assert.False(host.Shows("Start"));
+        host.Do("key Escape");
+        Assert.False(host.Shows("Map1"));
+        Assert.True(host.Shows("Start"));
+        host.Do("click Singleplayer", "click Map2");
+        Assert.Equal(3, host.Current.Level);
+    }
+
+    // Rule: Escape closes an open popup first, then steps the view back from 2 to 1 to 0, then quits.
+    [Fact]
+    public void EscapeClosesPopupThenStepsBackThenQuits()
+    {
+        Host host = Play.Menu().Do("click Start", "click Singleplayer", "key Escape", "click Credits", "key Escape");
+        Assert.False(host.Shows("CreditsWindow"));
+        Assert.True(host.Shows("Multiplayer") && host.Shows("Start"));
         host.Do("key Escape");
         Assert.False(host.Shows("Multiplayer"));
         Assert.True(host.Current.Running);
         host.Do("key Escape");
         Assert.False(host.Current.Running);
+        Assert.Equal(1, host.Current.Level);
     }
 }

@@ -67,7 +67,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
+        const float fieldOfView = 60f;
 
         public static Camera main
         {
@@ -111,7 +111,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform;
-        public Collider collider;
         public Vector3 point;
         public float distance;
     }
@@ -134,7 +133,7 @@ namespace UnityEngine
                 if (miss > r * r) continue;
                 float distance = along - Mathf.Sqrt(r * r - miss);
                 if (distance < 0f || distance > hit.distance) continue;
-                hit = new RaycastHit { transform = c.transform, collider = col, distance = distance, point = ray.origin + ray.direction * distance };
+                hit = new RaycastHit { transform = c.transform, distance = distance, point = ray.origin + ray.direction * distance };
                 found = true;
             }
             return found;

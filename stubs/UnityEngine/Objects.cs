@@ -133,7 +133,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return ownTransform; } }
-        public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {
             get { return active && !destroyed && (ownTransform.parentT is null || ownTransform.parentT.gameObject.activeInHierarchy); }
@@ -237,7 +236,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 
         public Vector3 position
         {

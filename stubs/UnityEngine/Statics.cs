@@ -8,17 +8,15 @@ namespace UnityEngine
     {
         public const float deltaTime = 1f / 60f;
         public const float smoothDeltaTime = deltaTime;
-        public static float time { get { return Device.Current.time; } }
         public static float timeSinceLevelLoad { get { return Device.Current.levelTime; } }
     }
 
-    public enum KeyCode { None, Escape, Return, Space, Backspace }
+    public enum KeyCode { Escape }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
     }

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x, y;
 
@@ -15,25 +15,14 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 
         // Both conversions live here so there is exactly one candidate for each direction.
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
-        public override bool Equals(object obj) => obj is Vector2 v && Equals(v);
-        public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
         public float x, y, z;
 
@@ -41,13 +30,9 @@ namespace UnityEngine
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
-        public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
-        public static Vector3 down => new Vector3(0f, -1f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => MathF.Sqrt(sqrMagnitude);
@@ -72,17 +57,9 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-
-        public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
-        public override bool Equals(object obj) => obj is Vector3 v && Equals(v);
-        public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x, y, z, w;
 
@@ -132,14 +109,12 @@ namespace UnityEngine
 
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-        public static Quaternion LookRotation(Vector3 forward, Vector3 up)
+        public static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 f = forward.normalized;
             if (f.sqrMagnitude == 0f) return identity;
-            Vector3 r = Vector3.Cross(up, f);
+            Vector3 r = Vector3.Cross(Vector3.up, f);
             if (r.sqrMagnitude < 1e-12f)
             {
                 // up parallel to forward: use the shortest rotation from +z to f
@@ -226,37 +201,17 @@ namespace UnityEngine
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-
-        // q and -q are the same rotation, so compare |Dot|.
-        public static bool operator ==(Quaternion a, Quaternion b) => MathF.Abs(Dot(a, b)) > 1f - 1e-6f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-        public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
-        public override bool Equals(object obj) => obj is Quaternion q && Equals(q);
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 
     public static class Mathf
     {
-        public const float PI = MathF.PI;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
 
         public static float Clamp(float v, float min, float max) => v < min ? min : (v > max ? max : v);
-        public static int Clamp(int v, int min, int max) => v < min ? min : (v > max ? max : v);
         public static float Abs(float f) => MathF.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
         public static float Sqrt(float f) => MathF.Sqrt(f);
-        public static float Sin(float f) => MathF.Sin(f);
-        public static float Cos(float f) => MathF.Cos(f);
         public static float Tan(float f) => MathF.Tan(f);
-        public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 
         public static float DeltaAngle(float current, float target)
         {
@@ -264,27 +219,18 @@ namespace UnityEngine
             d -= MathF.Floor(d / 360f) * 360f;
             return d > 180f ? d - 360f : d;
         }
-
-        public static bool Approximately(float a, float b) =>
-            MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), float.Epsilon * 8f);
     }
 
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r, g, b, a;
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
 
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
-        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -299,8 +245,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Color x, Color y) => !(x == y);
 
-        public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
-        public override bool Equals(object obj) => obj is Color c && Equals(c);
+        public override bool Equals(object obj) => obj is Color c && this == c;
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
@@ -315,17 +260,12 @@ namespace UnityEngine
             this.x = x; this.y = y; this.width = width; this.height = height;
         }
 
-        public float xMin => x;
-        public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
         public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
 
         public bool Contains(Vector2 point) =>
-            point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture,
-            "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+            point.x >= x && point.x < xMax && point.y >= y && point.y < yMax;
     }
 
     public struct Matrix4x4
@@ -346,54 +286,10 @@ namespace UnityEngine
             };
         }
 
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector3 r = MultiplyPoint3x4(p);
-            float wv = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return wv != 0f && wv != 1f ? r / wv : r;
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
+        public Vector3 MultiplyPoint(Vector3 p) => new Vector3(
             m00 * p.x + m01 * p.y + m02 * p.z + m03,
             m10 * p.x + m11 * p.y + m12 * p.z + m13,
             m20 * p.x + m21 * p.y + m22 * p.z + m23);
-
-        // General inverse by Gauss-Jordan elimination; a singular matrix gives all zeros.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                float[] a = { m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33 };
-                float[] inv = { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
-                for (int c = 0; c < 4; c++)
-                {
-                    int p = c;
-                    for (int r = c + 1; r < 4; r++)
-                        if (MathF.Abs(a[r * 4 + c]) > MathF.Abs(a[p * 4 + c])) p = r;
-                    if (MathF.Abs(a[p * 4 + c]) < 1e-12f) return new Matrix4x4();
-                    for (int k = 0; k < 4; k++)
-                    {
-                        (a[c * 4 + k], a[p * 4 + k]) = (a[p * 4 + k], a[c * 4 + k]);
-                        (inv[c * 4 + k], inv[p * 4 + k]) = (inv[p * 4 + k], inv[c * 4 + k]);
-                    }
-                    float d = a[c * 4 + c];
-                    for (int k = 0; k < 4; k++) { a[c * 4 + k] /= d; inv[c * 4 + k] /= d; }
-                    for (int r = 0; r < 4; r++)
-                    {
-                        if (r == c) continue;
-                        float f = a[r * 4 + c];
-                        for (int k = 0; k < 4; k++) { a[r * 4 + k] -= f * a[c * 4 + k]; inv[r * 4 + k] -= f * inv[c * 4 + k]; }
-                    }
-                }
-                return new Matrix4x4
-                {
-                    m00 = inv[0], m01 = inv[1], m02 = inv[2], m03 = inv[3],
-                    m10 = inv[4], m11 = inv[5], m12 = inv[6], m13 = inv[7],
-                    m20 = inv[8], m21 = inv[9], m22 = inv[10], m23 = inv[11],
-                    m30 = inv[12], m31 = inv[13], m32 = inv[14], m33 = inv[15],
-                };
-            }
-        }
     }
 
     public static class Random
@@ -408,8 +304,5 @@ namespace UnityEngine
         }
 
         public static int Range(int min, int max) => max <= min ? min : s_rng.Next(min, max);
-        public static float Range(float min, float max) => min + (max - min) * value;
-        // Next() is in [0, int.MaxValue - 1], so this covers [0, 1] inclusive.
-        public static float value => (float)(s_rng.Next() / (double)(int.MaxValue - 1));
     }
 }
