@@ -172,7 +172,7 @@ public class Host
     }
 
     // Desktop: a right-button flick from the centre, the pointer reaching the end in one frame.
-    // Phone: one finger from the centre, a short move that starts the swipe, then the rest.
+    // Phone: one finger from the centre, a short move held while the game takes it as a swipe, then the rest.
     void Drag(float dx, float dy)
     {
         var centre = new Vector2(Current.Width / 2f, Current.Height / 2f);
@@ -189,7 +189,7 @@ public class Host
             return;
         }
         Press(centre);
-        foreach (Vector2 at in new[] { centre + delta * 0.1f, centre + delta * 0.1f, centre + delta })
+        foreach (Vector2 at in new[] { centre + delta * 0.1f, centre + delta * 0.1f, centre + delta * 0.1f, centre + delta })
         {
             Current.Mouse = at;
             Current.Touches[0] = new Touch { position = at, deltaPosition = at - Current.Touches[0].position, phase = TouchPhase.Moved };
