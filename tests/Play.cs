@@ -57,4 +57,18 @@ static class Play
     }
 
     public static PlanetProperties Planet(this Host host, string name) { return host.Get<PlanetProperties>(name); }
+
+    // The map is laid out from the clock, so another planet can hide this one: the camera is turned with
+    // right-button drags, as a person would, until a click on it reaches it.
+    public static Host Seeing(this Host host, string name)
+    {
+        for (int turn = 0; turn < 10 && !Reaches(host, name); turn++) host.Do("drag 100 0", "wait 2");
+        return host;
+    }
+
+    public static bool Reaches(Host host, string name)
+    {
+        Vector2? at = host.Item(name)?.Aim;
+        return at.HasValue && host.Current.Use(() => Physics.Raycast(Camera.main.ScreenPointToRay(at.Value), out RaycastHit hit) && hit.transform.name == name);
+    }
 }

@@ -30,7 +30,7 @@ public class RulesTests
         planet.unitsCount = 60;
         planet.unitsIncome = second.unitsIncome = 1000;
         Vector3 hole = host.Find("BlackHole").transform.position;
-        host.Do("click Planet00");
+        host.Seeing("Planet00").Do("click Planet00");
         host.On(1, () => { host.Get<CameraControl>("CameraControl").SetCameraLook(hole); return 0; });
         host.Do("wait 3", "dclick BlackHole");
         int kept = planet.unitsCount, others = second.unitsCount, units = Fleets(host).Single().GetComponent<MoveTo>().unitsCount;

@@ -192,7 +192,6 @@ namespace UnityEngine
             if (p.isServer)
             {
                 foreach (Device c in p.clients.ToArray()) Drop(me, c, false);
-                MasterServer.UnregisterHost();
                 me.Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
                 p.Reset();
             }
