@@ -149,7 +149,7 @@ public class RulesTests
     {
         Host host = SinglePlayer().Do("click a - > b");
         PlanetProperties planet = host.Planet("Planet1");
-        while (!host.Current.Objects.Any(o => o.name.Contains("SmallExplosion"))) host.Frames(1);
+        for (int frame = 0; frame < 600 && !host.Current.Objects.Any(o => o.name.Contains("SmallExplosion")); frame++) host.Frames(1);
         host.Do("wait 0.95");
         Assert.Single(Fleets(host));
         Assert.Equal(10, planet.unitsCount);
