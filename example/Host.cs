@@ -38,10 +38,9 @@ public class Host
 
     public void Wait(float seconds) { Frames((int)Math.Round(seconds * 60)); }
 
-    // Runs one typed command; returns what it printed.
-    public string Execute(string line)
+    // Runs one typed command.
+    public void Execute(string line)
     {
-        int before = Lines.Count;
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string rest = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : "";
         try
@@ -68,7 +67,6 @@ public class Host
         {
             Print(words[0] + ": " + e.Message);
         }
-        return string.Join("\n", Lines.Skip(before));
     }
 
     static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
