@@ -112,13 +112,12 @@ public class Host
         if (label != null) detail += "units " + label.text;
         if (icon != null) detail += " icon " + icon.renderer.material.name;
         if (colour != null) detail += " colour " + colour.playerColor.renderer.material.color;
-        if (!seen) return new Item(go.tag == "Planet" ? "planet" : "blackhole", go.name, null, detail.Trim());
-        return new Item(go.tag == "Planet" ? "planet" : "blackhole", go.name, p, detail.Trim(), null, Visible(camera, go, p));
+        return new Item(go.tag == "Planet" ? "planet" : "blackhole", go.name, seen ? (Vector2?)p : null, detail.Trim(), null, seen ? Visible(camera, go, p) : null);
     }
 
     // A person clicks the part of a planet they see: its centre, or the nearest point around it that
-    // nothing nearer hides.
-    static Vector2 Visible(Camera camera, GameObject go, Vector2 centre)
+    // nothing nearer hides; null when something hides all of it.
+    static Vector2? Visible(Camera camera, GameObject go, Vector2 centre)
     {
         for (int r = 0; r <= 30; r += 6)
             for (int a = 0; a < (r == 0 ? 1 : 8); a++)
@@ -126,7 +125,7 @@ public class Host
                 var at = new Vector2(centre.x + r * (float)Math.Cos(a * Math.PI / 4), centre.y + r * (float)Math.Sin(a * Math.PI / 4));
                 if (Physics.Raycast(camera.ScreenPointToRay(at), out RaycastHit hit) && hit.transform.gameObject == go) return at;
             }
-        return centre;
+        return null;
     }
 
     public void Show()
@@ -152,7 +151,7 @@ public class Host
             found = items.Where(i => i.Is(name)).ToList();
         }
         if (found.Count < nth || nth < 1) throw new ArgumentException("nothing on screen called " + target);
-        return found[nth - 1].Aim.Value;
+        return (found[nth - 1].Aim ?? found[nth - 1].Centre).Value;
     }
 
     // A click (or tap) is a press frame and a release frame; a double one twice. A person's next
@@ -247,14 +246,16 @@ public class Host
     public class Item
     {
         public readonly string Kind, Name, Detail, Text;
-        public readonly Vector2? Centre, Aim;
+        public readonly Vector2? Centre;
+        // For a planet or the black hole: where a click reaches it, or null when something hides it.
+        public readonly Vector2? Aim;
 
         public Item(string kind, string name, Vector2? centre, string detail, string text = null, Vector2? aim = null)
         {
             Kind = kind;
             Name = name;
             Centre = centre;
-            Aim = aim ?? centre;
+            Aim = aim;
             Detail = detail;
             Text = text;
         }

@@ -5,11 +5,6 @@ using Xunit;
 
 public class NetworkTests
 {
-    static StateMenager.States State(Host host, int n)
-    {
-        return host.On(n, () => GameObject.Find("StateManager").GetComponent<StateMenager>().GameState);
-    }
-
     static PlanetProperties Planet(Host host, int n, string name)
     {
         return host.On(n, () => GameObject.Find(name).GetComponent<PlanetProperties>());
@@ -57,12 +52,12 @@ public class NetworkTests
             host.Do("use " + n);
             Assert.True(host.Shows("Waiting..."));
             Assert.Equal(2, host.Items().Count(i => i.Name == "Connected!"));
-            Assert.NotEqual(StateMenager.States.PlayingGame, State(host, n));
+            Assert.NotEqual(StateMenager.States.PlayingGame, host.State(n));
         }
 
         host.Do("wait 8");
-        Assert.Equal(StateMenager.States.PlayingGame, State(host, 1));
-        Assert.Equal(StateMenager.States.PlayingGame, State(host, 2));
+        Assert.Equal(StateMenager.States.PlayingGame, host.State(1));
+        Assert.Equal(StateMenager.States.PlayingGame, host.State(2));
     }
 
     // Job 7: same planets on both devices, loading hidden, each camera on its home planet, status bar counts.
@@ -79,7 +74,7 @@ public class NetworkTests
         foreach ((int n, string home) in new[] { (1, "Planet00"), (2, "Planet10") })
         {
             host.Do("use " + n);
-            Assert.Equal(StateMenager.States.PlayingGame, State(host, n));
+            Assert.Equal(StateMenager.States.PlayingGame, host.State(n));
             Assert.False(host.Shows("LoadingScreen"));
             Assert.True((host.Item(home).Centre.Value - new Vector2(320, 240)).magnitude < 2);
             Assert.Equal(new[] { "Textures/frakcja1", "1", "Textures/frakcja2", "1", "Textures/AWESOME_FACE!!!", "6" }, host.Items().Where(i => i.Kind == "Label").Select(i => i.Name));
@@ -157,7 +152,7 @@ public class NetworkTests
             host.Do("use " + n);
             Assert.Equal("Player 1", host.Item("Winner").Text);
             Assert.False(host.Shows("PauseButton"));
-            Assert.Equal(StateMenager.States.EndOfGame, State(host, n));
+            Assert.Equal(StateMenager.States.EndOfGame, host.State(n));
         }
         Assert.Equal(1, host.Do("click Menu").Current.Level);
         Assert.False(host.Do("use 1", "click Exit").Current.Running);
@@ -174,7 +169,7 @@ public class NetworkTests
         host = Play.Game().Do("click PauseButton", "click Menu", "use 2", "wait 1");
         Assert.Equal(1, Device.All[0].Level);
         Assert.True(host.Shows("b_createServer"));
-        Assert.NotEqual(StateMenager.States.PlayingGame, State(host, 2));
+        Assert.NotEqual(StateMenager.States.PlayingGame, host.State(2));
     }
 
     // Rule: the create-server arrows hold players to 1-4, planets per player to 1-4, additional planets to 0-4.

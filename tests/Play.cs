@@ -52,11 +52,16 @@ static class Play
     public static Host Game()
     {
         Host host = Hosting(2).Do("device", "wait 12", "click Start", "click Multiplayer", "wait 1", "click b_serverList", "click Alpha - 1/2", "wait 8");
-        Assert.Equal(StateMenager.States.PlayingGame, host.On(1, () => GameObject.Find("StateManager").GetComponent<StateMenager>().GameState));
+        Assert.Equal(StateMenager.States.PlayingGame, host.State(1));
         return host.Do("use 1");
     }
 
     public static PlanetProperties Planet(this Host host, string name) { return host.Get<PlanetProperties>(name); }
+
+    public static StateMenager.States State(this Host host, int n)
+    {
+        return host.On(n, () => GameObject.Find("StateManager").GetComponent<StateMenager>().GameState);
+    }
 
     // The map is laid out from the clock, so another planet can hide this one: the camera is turned with
     // right-button drags, as a person would, until a click on it reaches it.
@@ -66,9 +71,5 @@ static class Play
         return host;
     }
 
-    public static bool Reaches(Host host, string name)
-    {
-        Vector2? at = host.Item(name)?.Aim;
-        return at.HasValue && host.Current.Use(() => Physics.Raycast(Camera.main.ScreenPointToRay(at.Value), out RaycastHit hit) && hit.transform.name == name);
-    }
+    public static bool Reaches(Host host, string name) { return host.Item(name)?.Aim != null; }
 }
