@@ -93,6 +93,8 @@ public class Host
                     items.Add(new Item("text", go.name, at, "\"" + text.text + "\"", text.text));
                 }
                 if (go.tag == "Planet" || go.tag == "BlackHole") items.Add(World(go));
+                if (go.tag == "Fleet")
+                    items.Add(new Item("fleet", go.GetComponent<MoveTo>().target.name, OnScreen(go), "ships " + Current.Objects.Count(o => o.transform.parent == go.transform)));
             }
             foreach (Control c in Current.Drawn)
                 items.Add(new Item(c.Kind, c.Text != "" ? c.Text : c.Style, c.Rect.center, c.Text != "" && c.Style != "" ? c.Style : ""));
@@ -100,11 +102,17 @@ public class Host
         });
     }
 
-    static Item World(GameObject go)
+    // Where the main camera shows the object on the screen, or null when it is behind or beside it.
+    static Vector2? OnScreen(GameObject go)
     {
         Camera camera = Camera.main;
         Vector3 p = camera == null ? Vector3.zero : camera.WorldToScreenPoint(go.transform.position);
-        bool seen = p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+        return p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height ? (Vector2?)p : null;
+    }
+
+    static Item World(GameObject go)
+    {
+        Vector2? seen = OnScreen(go);
         string detail = "";
         TextMesh label = go.transform.GetComponentInChildren<TextMesh>();
         GameObject icon = GameObject.Find(go.name + "Icon");
@@ -112,7 +120,8 @@ public class Host
         if (label != null) detail += "units " + label.text;
         if (icon != null) detail += " icon " + icon.renderer.material.name;
         if (colour != null) detail += " colour " + colour.playerColor.renderer.material.color;
-        return new Item(go.tag == "Planet" ? "planet" : "blackhole", go.name, seen ? (Vector2?)p : null, detail.Trim(), null, seen ? Visible(camera, go, p) : null);
+        if (GameObject.Find(go.name + "_selected") != null) detail += " selected";
+        return new Item(go.tag == "Planet" ? "planet" : "blackhole", go.name, seen, detail.Trim(), null, seen.HasValue ? Visible(Camera.main, go, seen.Value) : null);
     }
 
     // A person clicks the part of a planet they see: its centre, or the nearest point around it that
@@ -141,7 +150,7 @@ public class Host
         string[] parts = target.Split(' ');
         if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
             && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return new Vector2(x, y);
-        List<Item> items = Items().Where(i => i.Centre.HasValue).ToList();
+        List<Item> items = Items().Where(i => i.Centre.HasValue && i.Kind != "fleet").ToList();
         List<Item> found = items.Where(i => i.Is(target)).ToList();
         int nth = 1;
         int space = target.LastIndexOf(' ');

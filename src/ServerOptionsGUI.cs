@@ -5,7 +5,7 @@ using UnityEngine;
 /// main, 1 create server, 2 server list, 3 waiting, 4 player info, 5 in game.
 /// </summary>
 public class ServerOptionsGUI : MonoBehaviour {
-	public enum Views { GameStatus = 5 }
+	public enum Views { GameStatus = 4 }
 	public NetworkManager _networkManager;
 	public PlanetSpawner _planetSpawner;
 	public PauseScript _pauseScript;

@@ -60,11 +60,15 @@ public class NetworkTests
         Assert.Equal(StateMenager.States.PlayingGame, host.State(2));
     }
 
-    // Job 7: same planets on both devices, loading hidden, each camera on its home planet, status bar counts.
+    // Job 7: each device is told its slot; then the same planets on both, loading hidden, each camera on
+    // its home planet, and the status bar counts in place of the slot window.
     [Fact]
     public void GameStartsAlikeOnBothDevices()
     {
-        Host host = Play.Game();
+        Host host = Play.Joined().Do("wait 4");
+        foreach ((int n, string slot) in new[] { (1, "Textures/frakcja1"), (2, "Textures/frakcja2") })
+            Assert.Equal(new[] { "You are playing as...", slot }, host.Do("use " + n).Items().Where(i => i.Kind == "Label").Select(i => i.Name));
+        host.Do("wait 4");
         var planets = new List<(string, Vector3, byte)>[2];
         for (int n = 1; n <= 2; n++)
             planets[n - 1] = host.On(n, () => GameObject.FindGameObjectsWithTag("Planet").Select(p => (p.name, p.transform.position, p.GetComponent<PlanetProperties>().ownerID)).OrderBy(p => p.name).ToList());

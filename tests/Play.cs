@@ -48,10 +48,16 @@ static class Play
         return host.Do("click b_startServer");
     }
 
+    // Device 2 has just joined device 1's two-player game from the server list.
+    public static Host Joined()
+    {
+        return Hosting(2).Do("device", "wait 12", "click Start", "click Multiplayer", "wait 1", "click b_serverList", "click Alpha - 1/2");
+    }
+
     // A two-player game under way: device 1 hosts, device 2 joined from the server list.
     public static Host Game()
     {
-        Host host = Hosting(2).Do("device", "wait 12", "click Start", "click Multiplayer", "wait 1", "click b_serverList", "click Alpha - 1/2", "wait 8");
+        Host host = Joined().Do("wait 8");
         Assert.Equal(StateMenager.States.PlayingGame, host.State(1));
         return host.Do("use 1");
     }
