@@ -77,6 +77,7 @@ public class Host
         return Current.Use(() =>
         {
             var items = new List<Item>();
+            Camera camera = Camera.main;
             foreach (GameObject go in Current.Objects)
             {
                 if (!go.activeInHierarchy) continue;
@@ -92,9 +93,9 @@ public class Host
                     Vector2 at = new Vector2(go.transform.position.x * Screen.width, go.transform.position.y * Screen.height) + text.pixelOffset;
                     items.Add(new Item("text", go.name, at, "\"" + text.text + "\"", text.text));
                 }
-                if (go.tag == "Planet" || go.tag == "BlackHole") items.Add(World(go));
+                if (go.tag == "Planet" || go.tag == "BlackHole") items.Add(World(camera, go));
                 if (go.tag == "Fleet")
-                    items.Add(new Item("fleet", go.GetComponent<MoveTo>().target.name, OnScreen(go), "ships " + Current.Objects.Count(o => o.transform.parent == go.transform)));
+                    items.Add(new Item("fleet", go.GetComponent<MoveTo>().target.name, OnScreen(camera, go), "ships " + Current.Objects.Count(o => o.transform.parent == go.transform)));
             }
             foreach (Control c in Current.Drawn)
                 items.Add(new Item(c.Kind, c.Text != "" ? c.Text : c.Style, c.Rect.center, c.Text != "" && c.Style != "" ? c.Style : ""));
@@ -103,16 +104,15 @@ public class Host
     }
 
     // Where the main camera shows the object on the screen, or null when it is behind or beside it.
-    static Vector2? OnScreen(GameObject go)
+    static Vector2? OnScreen(Camera camera, GameObject go)
     {
-        Camera camera = Camera.main;
         Vector3 p = camera == null ? Vector3.zero : camera.WorldToScreenPoint(go.transform.position);
         return p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height ? (Vector2?)p : null;
     }
 
-    static Item World(GameObject go)
+    static Item World(Camera camera, GameObject go)
     {
-        Vector2? seen = OnScreen(go);
+        Vector2? seen = OnScreen(camera, go);
         string detail = "";
         TextMesh label = go.transform.GetComponentInChildren<TextMesh>();
         GameObject icon = GameObject.Find(go.name + "Icon");
@@ -121,7 +121,7 @@ public class Host
         if (icon != null) detail += " icon " + icon.renderer.material.name;
         if (colour != null) detail += " colour " + colour.playerColor.renderer.material.color;
         if (GameObject.Find(go.name + "_selected") != null) detail += " selected";
-        return new Item(go.tag == "Planet" ? "planet" : "blackhole", go.name, seen, detail.Trim(), null, seen.HasValue ? Visible(Camera.main, go, seen.Value) : null);
+        return new Item(go.tag == "Planet" ? "planet" : "blackhole", go.name, seen, detail.Trim(), null, seen.HasValue ? Visible(camera, go, seen.Value) : null);
     }
 
     // A person clicks the part of a planet they see: its centre, or the nearest point around it that
@@ -150,7 +150,7 @@ public class Host
         string[] parts = target.Split(' ');
         if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
             && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return new Vector2(x, y);
-        List<Item> items = Items().Where(i => i.Centre.HasValue && i.Kind != "fleet").ToList();
+        List<Item> items = Items().Where(i => i.Centre.HasValue).ToList();
         List<Item> found = items.Where(i => i.Is(target)).ToList();
         int nth = 1;
         int space = target.LastIndexOf(' ');
@@ -269,8 +269,8 @@ public class Host
             Text = text;
         }
 
-        // Found by its name, its text or its style.
-        public bool Is(string target) { return Name == target || Text == target || Kind != "planet" && Detail == target; }
+        // Found by its name, its text or its style; a fleet, listed under its target's name, is not.
+        public bool Is(string target) { return Kind != "fleet" && (Name == target || Text == target || Kind != "planet" && Detail == target); }
 
         public override string ToString()
         {
