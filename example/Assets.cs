@@ -36,7 +36,7 @@ public static class Assets
         planet.AddComponent<FleetSpawner>();
         planet.AddComponent<SelectPlanet>().prefab = marker;
         planet.AddComponent<PlanetIcon>().playerColor = Rendered("Colour", planet);
-        GameObject units = Child("Units", planet);
+        GameObject units = Scenes.Object("Units", planet);
         units.AddComponent<TextMesh>();
         units.AddComponent<PlanetUnits>();
 
@@ -66,15 +66,8 @@ public static class Assets
 
     static GameObject Rendered(string name, GameObject parent = null)
     {
-        GameObject go = Child(name, parent);
+        GameObject go = Scenes.Object(name, parent);
         go.AddComponent<Renderer>();
-        return go;
-    }
-
-    static GameObject Child(string name, GameObject parent)
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent.transform;
         return go;
     }
 }

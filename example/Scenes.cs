@@ -168,7 +168,8 @@ public static class Scenes
         hole.AddComponent<BlackHoleAction>();
     }
 
-    static GameObject Object(string name, GameObject parent = null)
+    // An object, under parent when one is given; the assets' parts are made with it too.
+    public static GameObject Object(string name, GameObject parent = null)
     {
         var go = new GameObject(name);
         if (parent != null) go.transform.parent = parent.transform;
