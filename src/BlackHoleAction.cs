@@ -16,13 +16,13 @@ public class BlackHoleAction : MonoBehaviour {
 			if(inRange(num, 90, 100)){
 				Prize1(otherMT);
 			}
-			if(inRange(num, 70, 90)){
+			if(inRange(num, 70, 89)){
 				Prize2(otherMT);
 			}
-			if(inRange(num, 40, 70)){
+			if(inRange(num, 40, 69)){
 				Prize3(otherMT);
 			}
-			if(inRange(num, 0, 40)){											
+			if(inRange(num, 0, 39)){											
 				Destroy(other.gameObject);
 			}
 		}else{

@@ -316,9 +316,9 @@ public class CameraControl : MonoBehaviour {
                         }
                         curPos = Input.GetTouch(0).position;
                         deltaPos = curPos - startPos;
-                        // Both axes must pass deltaMove to count as a swipe, so a straight
-                        // horizontal or vertical drag stays a tap or pan.
-                        if (Mathf.Abs(deltaPos.x) > deltaMove && Mathf.Abs(deltaPos.y) > deltaMove)
+                        // Either axis passing deltaMove counts as a swipe, so a straight
+                        // horizontal or vertical drag orbits too.
+                        if (Mathf.Abs(deltaPos.x) > deltaMove || Mathf.Abs(deltaPos.y) > deltaMove)
                         {
                             swipe = true;
                         }

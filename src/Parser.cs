@@ -50,10 +50,10 @@ public class Parser : MonoBehaviour {
     public static Vector3 StrToV3(string text)
     {
         object temp = Json.Deserialize(text);
-        double[] temp2Arr = new double[(temp as System.Collections.ICollection).Count];
+        object[] temp2Arr = new object[(temp as System.Collections.ICollection).Count];
         (temp as System.Collections.ICollection).CopyTo(temp2Arr, 0);
         // Only the first three elements are read; fewer than three throws.
-        Vector3 deserialized = new Vector3((float)temp2Arr[0], (float)temp2Arr[1], (float)temp2Arr[2]);
+        Vector3 deserialized = new Vector3(Convert.ToSingle(temp2Arr[0]), Convert.ToSingle(temp2Arr[1]), Convert.ToSingle(temp2Arr[2]));
         return deserialized;
     }
 

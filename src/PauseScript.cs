@@ -47,7 +47,7 @@ public class PauseScript : MonoBehaviour {
 	public void ShowButton ()
 	{	
 		PauseButton.gameObject.SetActive(true);
-		PauseMenu.SetActive(true);
+		PauseMenu.SetActive(false);
 	}
 
 	[RPC]

@@ -107,10 +107,10 @@ public class PlanetSpawner : MonoBehaviour { //Script used only by server
 		int[] materials = new int[planetCount];
 		byte[] owners = new byte[planetCount];
 
+		UnityEngine.Random.seed = System.DateTime.Now.Millisecond;
 		for (int i = 0; i < numOfPlayers; ++i) {
 			//planets for players
 			
-			UnityEngine.Random.seed = System.DateTime.Now.Millisecond;
 			for (int j = 0; j < planetsForPlayers; ++j) {
 				int idx = i * planetsForPlayers + j;
 				names[idx] = "Planet" + i + j;

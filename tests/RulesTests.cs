@@ -16,13 +16,14 @@ public class RulesTests
     static GameObject[] Fleets(Host host) { return host.On(1, () => GameObject.FindGameObjectsWithTag("Fleet")); }
 
     // Job 10: by the seeded rolls a fleet sent to the black hole is destroyed, returns with three times its units,
-    // reinforces every planet of its owner, or returns and starts a bonus on them.
+    // reinforces every planet of its owner, or returns and starts a bonus on them; a prize roll on a branch's
+    // lowest value takes that branch alone.
     [Theory]
-    [InlineData(0, 40, 0, 0, 0)]
-    [InlineData(40, 70, 3, 0, 0)]
-    [InlineData(70, 90, 1, 1, 0)]
-    [InlineData(90, 100, 1, 0, 1)]
-    public void BlackHoleDestroysReturnsReinforcesOrGivesABonus(int low, int high, int home, int other, int bonus)
+    [InlineData(0, 0, 0, 0)]
+    [InlineData(40, 3, 0, 0)]
+    [InlineData(70, 1, 1, 0)]
+    [InlineData(90, 1, 0, 1)]
+    public void BlackHoleDestroysReturnsReinforcesOrGivesABonus(int prize, int home, int other, int bonus)
     {
         Host host = Play.Hosting(1).Do("wait 6");
         PlanetProperties planet = host.Planet("Planet00"), second = host.Planet("Blank0");
@@ -38,8 +39,7 @@ public class RulesTests
         int seed = Enumerable.Range(0, 100000).First(s =>
         {
             Random.seed = s;
-            int hit = Random.Range(0, 100), prize = Random.Range(0, 100);
-            return hit < 10 && prize > low && prize < high;
+            return Random.Range(0, 100) < 10 && Random.Range(0, 100) == prize;
         });
         host.On(1, () => Random.seed = seed);
 
@@ -76,6 +76,7 @@ public class RulesTests
     {
         Vector3[] points = { new Vector3(1.5f, 0, -2), new Vector3(3, -25, 24) };
         Assert.Equal(points[0], Parser.StrToV3(Parser.V3ToString(points[0])));
+        Assert.Equal(points[0], Parser.StrToV3("[1.5,0,-2]"));
         Assert.Equal(points, Parser.StrToV3s(Parser.V3sToString(points)));
         Assert.Equal(new[] { 7, -3, 0 }, Parser.StrToInts(Parser.IntsToString(new[] { 7, -3, 0 })));
         Assert.Equal(new byte[] { 0, 3, 255 }, Parser.StrToBytes(Parser.BytesToString(new byte[] { 0, 3, 255 })));

@@ -52,7 +52,8 @@ public class TutorialTests
         Assert.Equal(1, host.Do("click Back to Menu").Current.Level);
     }
 
-    // Job 12: the pause button opens the menu; Continue closes it, Escape toggles it in a game, Leave reloads, Menu loads the menu, Exit quits.
+    // Job 12: the pause button opens the menu; Continue closes it, Escape toggles it in a game, the host's ShowButton shows
+    // the button alone, Leave reloads, Menu loads the menu, Exit quits.
     [Fact]
     public void PauseMenuContinueEscapeLeaveMenuAndExit()
     {
@@ -63,6 +64,9 @@ public class TutorialTests
         Assert.True(host.Shows("PauseButton"));
         Assert.True(host.Do("key Escape").Shows("Continue"));
         Assert.False(host.Do("key Escape").Shows("Continue"));
+        host.On(1, () => { host.Get<PauseScript>("PauseScript").networkView.RPC("ShowButton", RPCMode.All); return 0; });
+        Assert.True(host.Shows("PauseButton"));
+        Assert.False(host.Shows("Continue"));
 
         host.Do("click PauseButton", "click Leave");
         Assert.Equal(4, host.Current.Level);
@@ -91,7 +95,7 @@ public class TutorialTests
 
             host.Do("click Continue...", "click Continue...", "click Continue...");
             rotation = camera.GetNextCameraRotation();
-            string swipe = phone ? "drag -300 -40" : "drag 300 0";
+            string swipe = "drag 300 0";
             host.Do(swipe, "wait 1");
             Assert.True(Quaternion.Angle(rotation, camera.GetNextCameraRotation()) > 20);
             Assert.False(host.Shows(tutorial.s_Pinch));
