@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The host's assets (design 6.1): prefabs built in code and blank placeholders for the art, made while
+// The host's assets: prefabs built in code and blank placeholders for the art, made while
 // no device is current so that they live in no scene.
 public static class Assets
 {

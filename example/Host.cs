@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
-// The host's part (design 6.3): starts the first device on scene 0, runs the frames and turns typed
+// The host's part: starts the first device on scene 0, runs the frames and turns typed
 // commands into input. The command loop and the tests both drive this class.
 public class Host
 {

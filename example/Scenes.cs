@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The build's scenes in Helper.SceneEnum order (design 6.2): each builder makes only the objects the
+// The build's scenes in Helper.SceneEnum order: each builder makes only the objects the
 // scripts look up or are handed, wired as the Inspector would.
 public static class Scenes
 {

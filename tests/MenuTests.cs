@@ -4,7 +4,7 @@ using Xunit;
 
 public class MenuTests
 {
-    // Job 1: the splash fades to grey and back to black, then the loading overlay shows and the menu loads.
+    // The splash fades to grey and back to black, then the loading overlay shows and the menu loads.
     [Fact]
     public void SplashFadesThenLoadsTheMenu()
     {
@@ -27,7 +27,7 @@ public class MenuTests
         Assert.Equal(1, host.Current.Level);
     }
 
-    // Job 2: Start toggles the game modes; popups open, freeze the buttons and close; links; resize.
+    // Start toggles the game modes; popups open, freeze the buttons and close; links; resize.
     [Fact]
     public void MainMenuButtonsPopupsLinksAndResize()
     {
@@ -53,7 +53,7 @@ public class MenuTests
         Assert.Equal(new Rect(-580, -212, 400, 90), host.Get<GUITexture>("Tutorial").pixelInset);
     }
 
-    // Job 3: the map list shows in place of the main column, Escape steps back, map 2 loads SinglePlayer.
+    // The map list shows in place of the main column, Escape steps back, map 2 loads SinglePlayer.
     [Fact]
     public void MapListLoadsTheChosenMap()
     {
@@ -67,7 +67,7 @@ public class MenuTests
         Assert.Equal(3, host.Current.Level);
     }
 
-    // Rule: Escape closes an open popup first, then steps the view back from 2 to 1 to 0, then quits.
+    // Escape closes an open popup first, then steps the view back from 2 to 1 to 0, then quits.
     [Fact]
     public void EscapeClosesPopupThenStepsBackThenQuits()
     {

@@ -23,7 +23,7 @@ public class NetworkTests
         host.Do("wait 2");
     }
 
-    // Job 5: hosting shows the waiting window, the master server lists the host by name; Escape cancels.
+    // Hosting shows the waiting window, the master server lists the host by name; Escape cancels.
     [Fact]
     public void HostWaitsIsListedAndEscapeCancels()
     {
@@ -40,7 +40,7 @@ public class NetworkTests
         Assert.False(host.Do("use 2", "click b_refreshList").Shows("Alpha - 1/3"));
     }
 
-    // Job 6: a second device joins from the server list; both wait, and the game starts on both when full.
+    // A second device joins from the server list; both wait, and the game starts on both when full.
     [Fact]
     public void SecondDeviceJoinsFromTheServerList()
     {
@@ -60,7 +60,7 @@ public class NetworkTests
         Assert.Equal(StateMenager.States.PlayingGame, host.State(2));
     }
 
-    // Job 7: each device is told its slot; then the same planets on both, loading hidden, each camera on
+    // Each device is told its slot; then the same planets on both, loading hidden, each camera on
     // its home planet, and the status bar counts in place of the slot window.
     [Fact]
     public void GameStartsAlikeOnBothDevices()
@@ -85,7 +85,7 @@ public class NetworkTests
         }
     }
 
-    // Job 8: a fleet of half the units leaves on both devices and captures the neutral planet on both.
+    // A fleet of half the units leaves on both devices and captures the neutral planet on both.
     [Fact]
     public void FleetLeavesOnBothDevicesAndCaptures()
     {
@@ -116,7 +116,7 @@ public class NetworkTests
         }
     }
 
-    // Job 9: the host grows owned planets by 1 each 2 s; the client only shows the host's counts.
+    // The host grows owned planets by 1 each 2 s; the client only shows the host's counts.
     [Fact]
     public void HostGrowsPlanetsAndClientFollows()
     {
@@ -141,7 +141,7 @@ public class NetworkTests
         Assert.Equal(Units(1), Units(2));
     }
 
-    // Job 11: the last other player loses its planet; both devices show the winner; Menu and Exit work.
+    // The last other player loses its planet; both devices show the winner; Menu and Exit work.
     [Fact]
     public void CapturingTheLastEnemyPlanetWinsOnBothDevices()
     {
@@ -162,7 +162,7 @@ public class NetworkTests
         Assert.False(host.Do("use 1", "click Exit").Current.Running);
     }
 
-    // Job 13: a client that quits leaves its planets neutral and the host wins; a host that leaves resets the client.
+    // A client that quits leaves its planets neutral and the host wins; a host that leaves resets the client.
     [Fact]
     public void LeavingFreesPlanetsOrSendsTheClientBackToTheLobby()
     {
@@ -176,7 +176,7 @@ public class NetworkTests
         Assert.NotEqual(StateMenager.States.PlayingGame, host.State(2));
     }
 
-    // Rule: the create-server arrows hold players to 1-4, planets per player to 1-4, additional planets to 0-4.
+    // The create-server arrows hold players to 1-4, planets per player to 1-4, additional planets to 0-4.
     [Fact]
     public void ServerOptionCountersStayWithinBounds()
     {
@@ -190,7 +190,7 @@ public class NetworkTests
         }
     }
 
-    // Rule: GameManager counts 255 as neutral and skips (logs) an unknown owner; RemoveOwner frees a player's planets.
+    // GameManager counts 255 as neutral and skips (logs) an unknown owner; RemoveOwner frees a player's planets.
     [Fact]
     public void GameManagerCountsOwnersAndRemovesOne()
     {

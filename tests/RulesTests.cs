@@ -15,7 +15,7 @@ public class RulesTests
 
     static GameObject[] Fleets(Host host) { return host.On(1, () => GameObject.FindGameObjectsWithTag("Fleet")); }
 
-    // Job 10: by the seeded rolls a fleet sent to the black hole is destroyed, returns with three times its units,
+    // By the seeded rolls a fleet sent to the black hole is destroyed, returns with three times its units,
     // reinforces every planet of its owner, or returns and starts a bonus on them; a prize roll on a branch's
     // lowest value takes that branch alone.
     [Theory]
@@ -51,7 +51,7 @@ public class RulesTests
         Assert.Equal(bonus * units / 10, second.bonus);
     }
 
-    // Job 16: the debug buttons send half of Planet2's units to Planet1, and half of Planet1's back.
+    // The debug buttons send half of Planet2's units to Planet1, and half of Planet1's back.
     [Fact]
     public void DebugButtonsSendHalfTheUnitsBothWays()
     {
@@ -70,7 +70,7 @@ public class RulesTests
         Assert.StartsWith("units 3 icon Materials/icon1", host.Item("Planet2").Detail);
     }
 
-    // Job 17: Parser's packs round-trip, a map pack builds the map through PlanetSpawner, and the planet packs apply to it.
+    // Parser's packs round-trip, a map pack builds the map through PlanetSpawner, and the planet packs apply to it.
     [Fact]
     public void ParserPacksRoundTripAndBuildTheMap()
     {
@@ -104,7 +104,7 @@ public class RulesTests
         Assert.Contains("icon Materials/icon1", host.Item("Home").Detail);
     }
 
-    // Rule: SendTo sends half rounded down: 7 units send 3 and keep 3; 1 unit sends nothing.
+    // SendTo sends half rounded down: 7 units send 3 and keep 3; 1 unit sends nothing.
     [Fact]
     public void SendToSendsHalfRoundedDown()
     {
@@ -122,7 +122,7 @@ public class RulesTests
         Assert.Equal(1, planet.unitsCount);
     }
 
-    // Rule: another owner's fleet lowers the units; at 0 or below the planet goes to the fleet's owner with the
+    // Another owner's fleet lowers the units; at 0 or below the planet goes to the fleet's owner with the
     // excess, income 1.0 and that owner's icon; an own fleet adds its units.
     [Fact]
     public void FleetsFightCaptureOrReinforce()
@@ -143,7 +143,7 @@ public class RulesTests
         Assert.Equal(2, host.Planet("Planet1").unitsCount);
     }
 
-    // Rule: coroutines started by name: "UnitIncome" with a value it does not take runs the income, "Bonus"
+    // Coroutines started by name: "UnitIncome" with a value it does not take runs the income, "Bonus"
     // without one holds the bonus for its seconds, "DestroyObject" takes its pair and applies the fleet 1 s after arrival.
     [Fact]
     public void CoroutinesStartedByName()

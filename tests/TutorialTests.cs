@@ -12,7 +12,7 @@ public class TutorialTests
         "drag 1000 0", "click Continue...", "scroll 30", "click Continue..."
     };
 
-    // Job 4: each tutorial step completes by the action it asks, planets appear step by step, Escape skips a window, pause only without a window.
+    // Each tutorial step completes by the action it asks, planets appear step by step, Escape skips a window, pause only without a window.
     [Fact]
     public void TutorialStepsCompleteByTheirActions()
     {
@@ -52,7 +52,7 @@ public class TutorialTests
         Assert.Equal(1, host.Do("click Back to Menu").Current.Level);
     }
 
-    // Job 12: the pause button opens the menu; Continue closes it, Escape toggles it in a game, the host's ShowButton shows
+    // The pause button opens the menu; Continue closes it, Escape toggles it in a game, the host's ShowButton shows
     // the button alone, Leave reloads, Menu loads the menu, Exit quits.
     [Fact]
     public void PauseMenuContinueEscapeLeaveMenuAndExit()
@@ -78,7 +78,7 @@ public class TutorialTests
         Assert.False(host.Current.Running);
     }
 
-    // Job 14: the camera spins while controls are off; drag/swipe orbits, wheel/pinch zooms, click/tap selects and double click/tap sends.
+    // The camera spins while controls are off; drag/swipe orbits, wheel/pinch zooms, click/tap selects and double click/tap sends.
     [Fact]
     public void CameraSpinsOrbitsZoomsOnDesktopAndPhone()
     {
@@ -113,7 +113,7 @@ public class TutorialTests
         }
     }
 
-    // Job 15: unit labels show the count below each planet and face the camera; the selection marker shakes; FPS text and its scaler.
+    // Unit labels show the count below each planet and face the camera; the selection marker shakes; FPS text and its scaler.
     [Fact]
     public void LabelsMarkerFpsAndTextScaler()
     {
@@ -150,7 +150,7 @@ public class TutorialTests
         Assert.Equal(28, host.Get<GUIText>("FPS").fontSize);
     }
 
-    // Rule: CameraControl holds the zoom within 20..100 and the pitch within maxAngle 25 of level.
+    // CameraControl holds the zoom within 20..100 and the pitch within maxAngle 25 of level.
     [Fact]
     public void CameraZoomAndPitchStayClamped()
     {

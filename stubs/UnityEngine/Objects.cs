@@ -48,7 +48,7 @@ namespace UnityEngine
         }
 
         // Clones the whole hierarchy; public and [SerializeField] fields are copied, references into the
-        // cloned hierarchy are pointed at the clone's counterparts (see design 3.2).
+        // cloned hierarchy are pointed at the clone's counterparts.
         static GameObject Clone(GameObject original, Vector3? position, Quaternion? rotation)
         {
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
