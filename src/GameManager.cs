@@ -64,7 +64,7 @@ public class GameManager : MonoBehaviour
         {
             width = Screen.width;                                   //Aktualna szerokoœæ
             // A 1280-pixel-wide screen gives scale 2, doubling a layout drawn for 640.
-            scale = (float)width / (float)baseWidth;                //Zmiana 
+            scale = (float)width / baseWidth;                //Zmiana 
         }
     }
 

@@ -151,7 +151,7 @@ public class PlanetSpawner : MonoBehaviour { //Script used only by server
 				Debug.Log(e);
 			}
 		}
-		NetworkManager nwManager = GameObject.Find(Container.NetworkManager.ToString()).GetComponent<NetworkManager>() as NetworkManager;
+		NetworkManager nwManager = GameObject.Find(Container.NetworkManager.ToString()).GetComponent<NetworkManager>();
 		nwManager.networkView.RPC("DeviceReady", RPCMode.All);
 	}
 }

@@ -160,15 +160,15 @@ public class Player : MonoBehaviour { //asssigned to player
 	//Loading dependecies
 	private void LoadReferences() {
 		try {
-			networkManager = GameObject.Find(Container.NetworkManager.ToString()).GetComponent<NetworkManager>() as NetworkManager;
+			networkManager = GameObject.Find(Container.NetworkManager.ToString()).GetComponent<NetworkManager>();
 		} catch {
 			networkEnabled = false;
 		}
 
-		playerProperties = this.transform.GetComponentInChildren<PlayerProperties>() as PlayerProperties;
+		playerProperties = this.transform.GetComponentInChildren<PlayerProperties>();
 		gameManager = GameObject.Find(Container.GameManager.ToString());
-		cameraScript = GameObject.Find(Container.CameraControl.ToString()).GetComponent<CameraControl>() as CameraControl;
-		planetSpawner = GameObject.Find (Container.PlanetSpawner.ToString ()).GetComponent<PlanetSpawner> () as PlanetSpawner;
+		cameraScript = GameObject.Find(Container.CameraControl.ToString()).GetComponent<CameraControl>();
+		planetSpawner = GameObject.Find (Container.PlanetSpawner.ToString ()).GetComponent<PlanetSpawner> ();
 	}
 
 	public byte GetPlayerID() {

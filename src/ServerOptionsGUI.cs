@@ -64,7 +64,7 @@ public class ServerOptionsGUI : MonoBehaviour {
 			width = Screen.width;
 			// GUI is drawn under a scale matrix, so rects are in virtual units; 1280 wide gives
 			// scale 2.
-			scale = (float)width / (float)baseWidth;
+			scale = (float)width / baseWidth;
 			RecalculateValues();
 		}
 
