@@ -19,8 +19,7 @@ public class Parser : MonoBehaviour {
     {
         // A vector is sent as a three-element JSON array; (1.5, 0, -2) becomes [1.5,0,-2].
         float[] temp = new float[3] { v3.x, v3.y, v3.z };
-        var serialized = Json.Serialize(temp);
-        return serialized;
+        return Json.Serialize(temp);
     }
 
     /// <summary>
@@ -38,8 +37,7 @@ public class Parser : MonoBehaviour {
 		}
         // Each element is already a JSON string, so the result is an array of strings, each
         // holding an array. StrToV3s decodes both levels.
-        var serialized = Json.Serialize(temp);
-        return serialized;
+        return Json.Serialize(temp);
     }
 
     /// <summary>
@@ -53,8 +51,7 @@ public class Parser : MonoBehaviour {
         object[] temp2Arr = new object[(temp as System.Collections.ICollection).Count];
         (temp as System.Collections.ICollection).CopyTo(temp2Arr, 0);
         // Only the first three elements are read; fewer than three throws.
-        Vector3 deserialized = new Vector3(Convert.ToSingle(temp2Arr[0]), Convert.ToSingle(temp2Arr[1]), Convert.ToSingle(temp2Arr[2]));
-        return deserialized;
+        return new Vector3(Convert.ToSingle(temp2Arr[0]), Convert.ToSingle(temp2Arr[1]), Convert.ToSingle(temp2Arr[2]));
     }
 
     /// <summary>
@@ -85,8 +82,7 @@ public class Parser : MonoBehaviour {
     /// <returns></returns>
     public static string IntsToString(int[] units)
     {
-        var serialized = Json.Serialize(units);
-        return serialized;
+        return Json.Serialize(units);
     }
 
     /// <summary>
@@ -119,8 +115,7 @@ public class Parser : MonoBehaviour {
     /// <returns></returns>
     public static string BytesToString(byte[] owners)
     {
-        var serialized = Json.Serialize(owners);
-        return serialized;
+        return Json.Serialize(owners);
     }
 
     /// <summary>
@@ -176,9 +171,7 @@ public class Parser : MonoBehaviour {
         dict.Add(Helper.DictionaryKeysEnum.Position.ToString(), position);
         dict.Add(Helper.DictionaryKeysEnum.Units.ToString(), units);
 
-        var serialized = Json.Serialize(dict);
-
-        return serialized;
+        return Json.Serialize(dict);
     }
 
     /// <summary>
@@ -241,8 +234,7 @@ public class Parser : MonoBehaviour {
         dict.Add(Helper.DictionaryKeysEnum.Material.ToString(), serMat);
         dict.Add(Helper.DictionaryKeysEnum.Owner.ToString(), serOwners);
 
-        var serialized = Json.Serialize(dict);
-        return serialized;
+        return Json.Serialize(dict);
     }
 
     /// <summary>
@@ -284,8 +276,7 @@ public class Parser : MonoBehaviour {
         dict.Add(Helper.DictionaryKeysEnum.Units.ToString(), serUnits);
         dict.Add(Helper.DictionaryKeysEnum.Owner.ToString(), serOwners);
 
-        var serialized = Json.Serialize(dict);
-        return serialized;
+        return Json.Serialize(dict);
     }
 
     /// <summary>

@@ -14,8 +14,7 @@ public class PlanetIcon : MonoBehaviour {
 	
 	public void ChangeIcon(){
 		byte owner = this.GetComponent<PlanetProperties>().ownerID;
-		Material temp = (Material) Resources.Load("Materials/icon" + owner);
-		GameObject.Find(this.name + "Icon").renderer.material = temp;
+		GameObject.Find(this.name + "Icon").renderer.material = (Material) Resources.Load("Materials/icon" + owner);
 		playerColor.renderer.material.color = PlanetColor.GetColor(owner);
 	}
 	// Update is called once per frame

@@ -70,8 +70,7 @@ public class PlanetSpawner : MonoBehaviour { //Script used only by server
 			tmp.unitsCount = otherUnits;
 		}
 		tmp.planetName = name;
-		Material test = Resources.Load("Materials/Planet_"+planetImage) as Material;
-		gm.renderer.material = test;
+		gm.renderer.material = Resources.Load("Materials/Planet_"+planetImage) as Material;
 		//dodajemy planety do pola;
 		planetsOnScene.Add(gm);
 	}

@@ -36,8 +36,7 @@ public class Shake : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		transform.position = Vector3.Lerp(transform.position, pos, Time.deltaTime * shakeSpeed);		//fixx
-		Vector3 oh_man = cam.position;
-		transform.LookAt(oh_man);			
+		transform.LookAt(cam.position);			
 		transform.Rotate(Vector3.up, 180f); 						//hard fixx - this is problem with sprite's texture
 	}
 }		
