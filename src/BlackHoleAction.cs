@@ -10,19 +10,19 @@ public class BlackHoleAction : MonoBehaviour {
 	void OnTriggerEnter(Collider other) {
 
 		MoveTo otherMT = other.gameObject.GetComponent<MoveTo>();
-		int num = UnityEngine.Random.Range(0, 100);
-		if(inRange(num, 0, otherMT.unitsCount)){
-			num = UnityEngine.Random.Range(0, 100);
-			if(inRange(num, 90, 100)){
+		int roll = UnityEngine.Random.Range(0, 100);
+		if(inRange(roll, 0, otherMT.unitsCount)){
+			roll = UnityEngine.Random.Range(0, 100);
+			if(inRange(roll, 90, 100)){
 				Prize1(otherMT);
 			}
-			if(inRange(num, 70, 89)){
+			if(inRange(roll, 70, 89)){
 				Prize2(otherMT);
 			}
-			if(inRange(num, 40, 69)){
+			if(inRange(roll, 40, 69)){
 				Prize3(otherMT);
 			}
-			if(inRange(num, 0, 39)){											
+			if(inRange(roll, 0, 39)){											
 				Destroy(other.gameObject);
 			}
 		}else{

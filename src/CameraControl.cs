@@ -196,10 +196,9 @@ public class CameraControl : MonoBehaviour {
             }
             //Angle Y
 			
-            float y = nextX + nextDelta.x;
-            float x = nextY + nextDelta.y;
-            // Named crosswise: y holds the pitch and x the yaw.
-            nextRot = Quaternion.Euler(y, x, 0);
+            float pitch = nextX + nextDelta.x;
+            float yaw = nextY + nextDelta.y;
+            nextRot = Quaternion.Euler(pitch, yaw, 0);
         }
     }
 
@@ -254,8 +253,8 @@ public class CameraControl : MonoBehaviour {
                         currT = Time.timeSinceLevelLoad;
                         yield return null;
                     } while ((currT - startT) < panTime && Input.GetMouseButton(0));
-                    float detlaT = currT - startT;
-                    if (detlaT < panTime)
+                    float deltaT = currT - startT;
+                    if (deltaT < panTime)
                     {
                         StartCoroutine(DoubleClickControl());
                     }

@@ -271,21 +271,21 @@ public class GameManager : MonoBehaviour
             yield return new WaitForSeconds(checkT);
             int ID = 0; //ID zwyciêzcy, w przypadku zwyciêstwa
             CountPlanets();
-            int temp = 0; //Temporary wartoœm trzymaj¹ca iloœci posiadaczy planet
+            int planetOwners = 0; //Wartoœm trzymaj¹ca iloœci posiadaczy planet
             // ID ends as the highest index holding planets. It is only used when exactly one owner
             // remains.
             for (int i = 0; i < numOfPlayerPlanet.Length; i++)
             {
                 if (numOfPlayerPlanet[i] > 0)
                 {
-                    temp++;
+                    planetOwners++;
                     ID = i;
                 }
             }
             GameObject[] fleets = GameObject.FindGameObjectsWithTag("Fleet");
 
-            //Jeœli temp = 1, to gra siê skoñczy³a i koniec
-            if (temp == 1 && fleets.Length == 0)
+            //Jeœli planetOwners = 1, to gra siê skoñczy³a i koniec
+            if (planetOwners == 1 && fleets.Length == 0)
             {
                 // Player names are one-based: ID 0 is announced as "Player 1".
                 victoryScript.networkView.RPC("GameWinner", RPCMode.All, "Player " + (ID + 1));

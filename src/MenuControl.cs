@@ -276,12 +276,12 @@ public class MenuControl : MonoBehaviour {
     IEnumerator ViewControl()
     {
         // Starting at -1 forces the first pass to apply the current view.
-        int temp = -1;
+        int shownView = -1;
         while (true)
         {
-            if (temp != view)
+            if (shownView != view)
             {
-                temp = view;
+                shownView = view;
                 switch (view)
                 {
                     case 0:

@@ -275,9 +275,9 @@ public class NetworkManager : MonoBehaviour {
 		
 		gameManager.SetNumOfPlayers(numOfPlayers);
 		
-		GameObject[] temp = new GameObject[planetSpawner.planetsOnScene.Count];
-		planetSpawner.planetsOnScene.CopyTo(temp);
-		gameManager.SetPlanets(temp);
+		GameObject[] planets = new GameObject[planetSpawner.planetsOnScene.Count];
+		planetSpawner.planetsOnScene.CopyTo(planets);
+		gameManager.SetPlanets(planets);
 
 		bool allConnected = false;
 

@@ -18,8 +18,8 @@ public class Parser : MonoBehaviour {
     public static string V3ToString(Vector3 v3)
     {
         // A vector is sent as a three-element JSON array; (1.5, 0, -2) becomes [1.5,0,-2].
-        float[] temp = new float[3] { v3.x, v3.y, v3.z };
-        return Json.Serialize(temp);
+        float[] coordinates = new float[3] { v3.x, v3.y, v3.z };
+        return Json.Serialize(coordinates);
     }
 
     /// <summary>
@@ -29,15 +29,15 @@ public class Parser : MonoBehaviour {
     /// <returns></returns>
     public static string V3sToString(Vector3[] v3s)
     {
-        string[] temp = new string[v3s.Length];
+        string[] vectors = new string[v3s.Length];
 
-        for (int i = 0; i < temp.Length; i++)
+        for (int i = 0; i < vectors.Length; i++)
 		{
-            temp[i] = V3ToString(v3s[i]);
+            vectors[i] = V3ToString(v3s[i]);
 		}
         // Each element is already a JSON string, so the result is an array of strings, each
         // holding an array. StrToV3s decodes both levels.
-        return Json.Serialize(temp);
+        return Json.Serialize(vectors);
     }
 
     /// <summary>
@@ -47,11 +47,11 @@ public class Parser : MonoBehaviour {
     /// <returns></returns>
     public static Vector3 StrToV3(string text)
     {
-        object temp = Json.Deserialize(text);
-        object[] temp2Arr = new object[(temp as System.Collections.ICollection).Count];
-        (temp as System.Collections.ICollection).CopyTo(temp2Arr, 0);
+        object parsed = Json.Deserialize(text);
+        object[] coordinates = new object[(parsed as System.Collections.ICollection).Count];
+        (parsed as System.Collections.ICollection).CopyTo(coordinates, 0);
         // Only the first three elements are read; fewer than three throws.
-        return new Vector3(Convert.ToSingle(temp2Arr[0]), Convert.ToSingle(temp2Arr[1]), Convert.ToSingle(temp2Arr[2]));
+        return new Vector3(Convert.ToSingle(coordinates[0]), Convert.ToSingle(coordinates[1]), Convert.ToSingle(coordinates[2]));
     }
 
     /// <summary>
@@ -61,15 +61,15 @@ public class Parser : MonoBehaviour {
     /// <returns></returns>
     public static Vector3[] StrToV3s(string text)
     {
-        object temp = Json.Deserialize(text);
-        string[] tempArr = new string[(temp as System.Collections.ICollection).Count];
-        (temp as System.Collections.ICollection).CopyTo(tempArr, 0);
+        object parsed = Json.Deserialize(text);
+        string[] vectors = new string[(parsed as System.Collections.ICollection).Count];
+        (parsed as System.Collections.ICollection).CopyTo(vectors, 0);
         
-        Vector3[] arr = new Vector3[tempArr.Length];
+        Vector3[] arr = new Vector3[vectors.Length];
 
         for (int i = 0; i < arr.Length; i++)
         {
-            arr[i] = StrToV3(tempArr[i]);
+            arr[i] = StrToV3(vectors[i]);
         }
 
         return arr;
@@ -92,17 +92,17 @@ public class Parser : MonoBehaviour {
     /// <returns></returns>
     public static int[] StrToInts(string text)
     {
-        object temp = Json.Deserialize(text);
+        object parsed = Json.Deserialize(text);
         // MiniJSON returns whole numbers as long, so they are buffered as long before narrowing.
-        long[] tempArr = new long[(temp as System.Collections.ICollection).Count];
-        (temp as System.Collections.ICollection).CopyTo(tempArr, 0);
+        long[] numbers = new long[(parsed as System.Collections.ICollection).Count];
+        (parsed as System.Collections.ICollection).CopyTo(numbers, 0);
 
-        int[] arr = new int[tempArr.Length];
+        int[] arr = new int[numbers.Length];
 
         for (int i = 0; i < arr.Length; i++)
         {
             // The long-to-int cast is unchecked by default, so values outside int range wrap.
-            arr[i] = (int)tempArr[i];
+            arr[i] = (int)numbers[i];
         }
 
         return arr;
@@ -125,17 +125,17 @@ public class Parser : MonoBehaviour {
     /// <returns></returns>
     public static byte[] StrToBytes(string text)
     {
-        object temp = Json.Deserialize(text);
-        long[] tempArr = new long[(temp as System.Collections.ICollection).Count];
-        (temp as System.Collections.ICollection).CopyTo(tempArr, 0);
+        object parsed = Json.Deserialize(text);
+        long[] numbers = new long[(parsed as System.Collections.ICollection).Count];
+        (parsed as System.Collections.ICollection).CopyTo(numbers, 0);
 
-        byte[] arr = new byte[tempArr.Length];
+        byte[] arr = new byte[numbers.Length];
 
         for (int i = 0; i < arr.Length; i++)
         {
             // The cast keeps the low 8 bits; 256 becomes 0. An owner of 255 marks an unowned
             // planet.
-            arr[i] = (byte)tempArr[i];
+            arr[i] = (byte)numbers[i];
         }
 
         return arr;
@@ -183,14 +183,14 @@ public class Parser : MonoBehaviour {
     {
         // Applies a PlanetsToString payload to the planets already on the scene, matched by index,
         // so both sides must list planets in the same order.
-        Dictionary<string, object> tmpDict = Json.Deserialize(text) as Dictionary<string, object>;
+        Dictionary<string, object> dict = Json.Deserialize(text) as Dictionary<string, object>;
         // Trzeba zparsowaæ tablice unityowe
 
-        object temptab = tmpDict[Helper.DictionaryKeysEnum.Name.ToString()];
-        string[] planetsName = new string[(temptab as System.Collections.ICollection).Count];
-        (temptab as System.Collections.ICollection).CopyTo(planetsName, 0);
-        string planetsPosition = (string)tmpDict[Helper.DictionaryKeysEnum.Position.ToString()];
-        string planetsUnits = (string)tmpDict[Helper.DictionaryKeysEnum.Units.ToString()];
+        object names = dict[Helper.DictionaryKeysEnum.Name.ToString()];
+        string[] planetsName = new string[(names as System.Collections.ICollection).Count];
+        (names as System.Collections.ICollection).CopyTo(planetsName, 0);
+        string planetsPosition = (string)dict[Helper.DictionaryKeysEnum.Position.ToString()];
+        string planetsUnits = (string)dict[Helper.DictionaryKeysEnum.Units.ToString()];
 
         Vector3[] planetPosition = StrToV3s(planetsPosition);
         int[] planetUnits = StrToInts(planetsUnits);
@@ -243,23 +243,23 @@ public class Parser : MonoBehaviour {
     [RPC]
     public static void generateFromValues(string text)
     {
-        Dictionary<string, object> tmpDict = Json.Deserialize(text) as Dictionary<string, object>;
+        Dictionary<string, object> dict = Json.Deserialize(text) as Dictionary<string, object>;
 
-        object temptab = Json.Deserialize((string)tmpDict[Helper.DictionaryKeysEnum.Name.ToString()]);
-        string[] planetsName = new string[(temptab as System.Collections.ICollection).Count];
-        (temptab as System.Collections.ICollection).CopyTo(planetsName, 0);
-        string posVector = (string)tmpDict[Helper.DictionaryKeysEnum.Position.ToString()];
-        string mats = (string)tmpDict[Helper.DictionaryKeysEnum.Material.ToString()];
-        string owners = (string)tmpDict[Helper.DictionaryKeysEnum.Owner.ToString()];
+        object names = Json.Deserialize((string)dict[Helper.DictionaryKeysEnum.Name.ToString()]);
+        string[] planetsName = new string[(names as System.Collections.ICollection).Count];
+        (names as System.Collections.ICollection).CopyTo(planetsName, 0);
+        string posVector = (string)dict[Helper.DictionaryKeysEnum.Position.ToString()];
+        string mats = (string)dict[Helper.DictionaryKeysEnum.Material.ToString()];
+        string owners = (string)dict[Helper.DictionaryKeysEnum.Owner.ToString()];
 
         Vector3[] planetPosition = StrToV3s(posVector);
         // The Material entry is decoded as ints and passed to GenerateMap as its third argument.
         int[] planetUnits = StrToInts(mats);
         byte[] ownersUnsB = StrToBytes(owners);
 
-        PlanetSpawner temp = GameObject.Find(Helper.Container.PlanetSpawner.ToString()).GetComponent<PlanetSpawner>();
+        PlanetSpawner spawner = GameObject.Find(Helper.Container.PlanetSpawner.ToString()).GetComponent<PlanetSpawner>();
 
-        temp.GenerateMap(planetsName, planetPosition, planetUnits, ownersUnsB);
+        spawner.GenerateMap(planetsName, planetPosition, planetUnits, ownersUnsB);
     }
 
     /// <summary>
@@ -286,10 +286,10 @@ public class Parser : MonoBehaviour {
     [RPC]
     public static void unpackUnitsNOwners(string text)
     {
-        Dictionary<string, object> tmpDict = Json.Deserialize(text) as Dictionary<string, object>;
+        Dictionary<string, object> dict = Json.Deserialize(text) as Dictionary<string, object>;
 
-        string unitsString = (string)tmpDict[Helper.DictionaryKeysEnum.Units.ToString()];
-        string ownersString = (string)tmpDict[Helper.DictionaryKeysEnum.Owner.ToString()];
+        string unitsString = (string)dict[Helper.DictionaryKeysEnum.Units.ToString()];
+        string ownersString = (string)dict[Helper.DictionaryKeysEnum.Owner.ToString()];
 
         int[] planetUnits = StrToInts(unitsString);
         byte[] ownersUnsB = StrToBytes(ownersString);

@@ -15,14 +15,14 @@ public class PlanetAction : MonoBehaviour {
 		if(transform == _ship.target)
 		{
 			if(_ship.ownerID != pp.ownerID){
-				GameObject effet = (GameObject) Resources.Load("Prefabs/Effects/SmallExplosion");
-				GameObject.Instantiate(effet, transform.position, Quaternion.identity);
+				GameObject effect = (GameObject) Resources.Load("Prefabs/Effects/SmallExplosion");
+				GameObject.Instantiate(effect, transform.position, Quaternion.identity);
 			}
 			else{
-				GameObject effet = (GameObject) Resources.Load("Prefabs/Effects/SparkleParticlesSecondary");
-				GameObject.Instantiate(effet, transform.position, Quaternion.identity);
-				effet = (GameObject) Resources.Load("Prefabs/Effects/SparkleParticles");
-				GameObject.Instantiate(effet, transform.position, Quaternion.identity);
+				GameObject effect = (GameObject) Resources.Load("Prefabs/Effects/SparkleParticlesSecondary");
+				GameObject.Instantiate(effect, transform.position, Quaternion.identity);
+				effect = (GameObject) Resources.Load("Prefabs/Effects/SparkleParticles");
+				GameObject.Instantiate(effect, transform.position, Quaternion.identity);
 			}
 			
 			StartCoroutine("DestroyObject", new KeyValuePair<GameObject, float>(other.gameObject, 1.00f));

@@ -62,14 +62,14 @@ public class PlanetSpawner : MonoBehaviour { //Script used only by server
 		//spawnowanie planet/
 		GameObject gm =  Instantiate(planetPref, pos, Quaternion.identity ) as GameObject;
 		gm.name = name;
-		PlanetProperties tmp = gm.GetComponent<PlanetProperties>();
-		tmp.ownerID = ownerID;
+		PlanetProperties properties = gm.GetComponent<PlanetProperties>();
+		properties.ownerID = ownerID;
 		if (ownerID != 0xFF) {
-			tmp.unitsCount = unitsForPlayers;
+			properties.unitsCount = unitsForPlayers;
 		} else {
-			tmp.unitsCount = otherUnits;
+			properties.unitsCount = otherUnits;
 		}
-		tmp.planetName = name;
+		properties.planetName = name;
 		gm.renderer.material = Resources.Load("Materials/Planet_"+planetImage) as Material;
 		//dodajemy planety do pola;
 		planetsOnScene.Add(gm);
@@ -78,12 +78,12 @@ public class PlanetSpawner : MonoBehaviour { //Script used only by server
 	public void GenerateRandomPlanet(int count){
 		for (int i = 0; i < 3; ++i)
 		{
-			Vector3 tmp = new Vector3(UnityEngine.Random.Range(minRange,maxRange),
+			Vector3 position = new Vector3(UnityEngine.Random.Range(minRange,maxRange),
 			                          UnityEngine.Random.Range(minRange,maxRange),
 			                          UnityEngine.Random.Range(minRange,maxRange));
 			SpawnPlanet("BlankPlanet" + count + i , 
 			            UnityEngine.Random.Range(1,availablePlanets),
-			            tmp, 
+			            position, 
 			            0xFF);
 		}
 	}

@@ -64,14 +64,14 @@ public class Player : MonoBehaviour { //asssigned to player
 
 	//add planet to the list
 	public void AddSelectedPlanet(GameObject newPlanet) {
-		SelectPlanet tmp = newPlanet.GetComponent<SelectPlanet>();
+		SelectPlanet selection = newPlanet.GetComponent<SelectPlanet>();
 
 		if(selectedPlanet.Contains(newPlanet)) {		//if planet is selected, we deselect it
 			selectedPlanet.Remove(newPlanet);
-			tmp.SelectPlanetOff();
+			selection.SelectPlanetOff();
 		}
 		else if(newPlanet.GetComponent<PlanetProperties>().ownerID == playerProperties.Id){
-			tmp.SelectPlanetOn();
+			selection.SelectPlanetOn();
 			selectedPlanet.Add(newPlanet);
 		}
 	}
