@@ -33,7 +33,6 @@ public class PlanetAction : MonoBehaviour {
 	IEnumerator DestroyObject(KeyValuePair<GameObject, float> data)
 	{
 		yield return new WaitForSeconds(data.Value);
-		PlanetProperties pp = gameObject.GetComponent<PlanetProperties>();
 
 		MoveTo mt = data.Key.GetComponent<MoveTo>();
 
